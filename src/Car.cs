@@ -14,6 +14,8 @@ namespace FishermanSimulator
         [SerializeField] private CarPreset _settings;
         [SerializeField] private Transform _landingPoint;
         [SerializeField] private Transform _exitPoint;
+        [SerializeField] private Transform _tachometerArrow;
+        [SerializeField] private Text _speedText;
 
         private WheelCollider[] _wheels;
         private Rigidbody _carRigidbody;
@@ -149,7 +151,7 @@ namespace FishermanSimulator
         private void AddAirResistance()
         {
             // At speed 0 this force is zero; its sign depends on the clamped speed term.
-            float airResistance = -(_dragCof * _frontArea * (Mathf.Pow(_currentSpeed, 2) * 1.2f) / 2) * Mathf.Clamp(-1, 1, _currentSpeed);
+            float airResistance = -(_dragCof * _frontArea * (Mathf.Pow(_currentSpeed, 2) * 1.2f) / 2) * Mathf.Clamp(_currentSpeed, -1, 1);
             _carRigidbody.AddRelativeForce(new Vector3(0f, 0f, airResistance));
         }
 
@@ -200,7 +202,11 @@ namespace FishermanSimulator
 
         private void AdjustDashboard()
         {
-
+            // 0 degrees at rest and 180 at _maxSpeed; a negative angle about z turns the arrow
+            // clockwise.
+            _positionOfArrowOnTachometer = _currentSpeed / _maxSpeed * 180f;
+            _tachometerArrow.localEulerAngles = new Vector3(0f, 0f, -_positionOfArrowOnTachometer);
+            _speedText.text = Speed() + " " + _speedType;
         }
 
         public void Enter()
