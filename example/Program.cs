@@ -24,8 +24,10 @@ namespace FishermanSimulator
                     switch (words.Length > 0 ? words[0] : "")
                     {
                         case "enter":
+                            scene.Trigger("Enter", words[1]);
+                            break;
                         case "stay":
-                            scene.Trigger(words[0] == "enter" ? "Enter" : "Stay", words[1]);
+                            scene.Trigger("Stay", words[1]);
                             break;
                         case "leave":
                             scene.Trigger("Exit", words[1]);

@@ -100,7 +100,8 @@ namespace FishermanSimulator
         /// </summary>
         public void Wait(float seconds)
         {
-            for (int step = 0; step < System.Math.Round(seconds / Time.fixedDeltaTime); step++)
+            long steps = (long)System.Math.Round(seconds / Time.fixedDeltaTime);
+            for (long step = 0; step < steps; step++)
             {
                 Send(Player, "FixedUpdate");
                 Send(Car, "FixedUpdate");
