@@ -13,7 +13,7 @@ namespace FishermanSimulator
     {
         public readonly Player Player;
         public readonly Car Car;
-        public readonly CarPreset Preset = new CarPreset { Mass = 1200f, MaxSpeed = 120f, BrakePower = 3000f, MaxTorque = 1000f };
+        public readonly CarPreset Preset = new CarPreset { Mass = 1200f, MaxSpeed = 120f, BrakePower = 3000f, MaxTorque = 1000f, UpForceCof = 1f };
         public readonly WheelCollider[] Wheels = new WheelCollider[4];
         public readonly Transform[] WheelMeshes = new Transform[4];
         public readonly Transform LandingPoint = Make<Transform>("LandingPoint", new Vector3(-0.4f, 0.8f, 0.2f));

@@ -145,7 +145,7 @@ namespace FishermanSimulator
             // Half of 1.2 times speed squared is the dynamic-pressure term; at 100 speed units
             // with coefficient 1 and area 2 this gives 12000. _currentSpeed is in km/h or mph, not
             // m/s.
-            _carRigidbody.AddRelativeForce(Vector3.up * _upForceCof * _frontArea * (Mathf.Pow(_currentSpeed, 2) * 1.2f) / 2);
+            _carRigidbody.AddRelativeForce(Vector3.down * _upForceCof * _frontArea * (Mathf.Pow(_currentSpeed, 2) * 1.2f) / 2);
         }
 
         private void AddAirResistance()
@@ -191,8 +191,8 @@ namespace FishermanSimulator
             _currentTorque += forwardSlip >= _slipLimit && _currentTorque != 0f ? -_torqueUpCof * _speedValue * 1.5f : _torqueUpCof * _speedValue;
 
             // Bounds scale with input: at input 0.5 and MaxTorque 1000, torque stays within
-            // 100..500.
-            _currentTorque = Mathf.Clamp(_currentTorque, 200f * _speedValue, _maxTorque * _speedValue);
+            // 100..500, and at input -0.5 within -500..-100.
+            _currentTorque = Mathf.Clamp(_currentTorque, Mathf.Min(200f * _speedValue, _maxTorque * _speedValue), Mathf.Max(200f * _speedValue, _maxTorque * _speedValue));
 
             _currentTorque = Mathf.Abs(_currentTorque) > _maxTorque ? _maxTorque * _speedValue : _currentTorque;
             // Multiplying by the input magnitude again means half throttle yields a quarter of the

@@ -39,8 +39,11 @@ namespace FishermanSimulator
 
             if (col.tag == "FishingZone")
             {
-                // Only the latest coroutine is tracked; entering a second fishing zone overwrites
-                // the handle.
+                // Only one catch runs at a time; entering a second fishing zone restarts it.
+                if (_currentCorountine != null)
+                {
+                    StopCoroutine(_currentCorountine);
+                }
                 _currentCorountine = StartCoroutine(CathingFish());
             }
         }
@@ -62,9 +65,9 @@ namespace FishermanSimulator
             {
                 _hint.text = "Войти F";
 
-                // GetKeyDown inside OnTriggerStay can miss presses, since it is only polled on
-                // physics steps.
-                if(Input.GetKeyDown(KeyCode.F))
+                // Held rather than down: a key is down for one frame only, and a frame may run no
+                // physics step, so a down check here and in FixedUpdate can miss presses.
+                if(Input.GetKey(KeyCode.F))
                 {
                     if(!_inCar)
                     {
@@ -98,7 +101,7 @@ namespace FishermanSimulator
                     _hint.text = null;
                 }
 
-                if(Input.GetKeyDown(KeyCode.Escape))
+                if(Input.GetKey(KeyCode.Escape))
                 {
                     _car.Exit();
                     _inCar = false;

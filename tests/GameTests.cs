@@ -69,7 +69,10 @@ namespace FishermanSimulator
             _scene.Trigger("Stay", "Car");
             Assert.Equal("Войти F", _scene.Hint.text);
 
-            EnterCar();
+            // Each key is pressed on a frame that runs no physics step and still held on the next.
+            Input.PressKey(KeyCode.F);
+            Input.EndFrame();
+            _scene.Trigger("Stay", "Car");
             Assert.True(_scene.InCar);
             Assert.Equal(_scene.LandingPoint.position, _scene.Player.transform.position);
             Assert.False(_scene.Player.GetComponent<CapsuleCollider>().enabled);
@@ -79,6 +82,7 @@ namespace FishermanSimulator
             Assert.Equal("Выйти ESC", _scene.Hint.text);
 
             Input.PressKey(KeyCode.Escape);
+            Input.EndFrame();
             _scene.Wait(0.02f);
             Assert.Null(_scene.Player.transform.parent);
             Assert.Equal(_scene.ExitPoint.position, _scene.Player.transform.position);
@@ -115,6 +119,16 @@ namespace FishermanSimulator
             _scene.Roll(200f);
             _scene.Wait(0.02f);
             Assert.Equal(_scene.Preset.MaxSpeed / 3.6f, _scene.Car.GetComponent<Rigidbody>().velocity.magnitude, 3);
+
+            // Reverse mirrors the forward bounds, and the down force presses the moving car down.
+            Input.SetAxis("Vertical", -1f);
+            foreach (WheelCollider wheel in _scene.Wheels)
+            {
+                wheel.groundHit = new WheelHit();
+            }
+            _scene.Wait(0.02f);
+            Assert.Equal(new[] { 200f, -200f, -205f, -210f }, MotorTorques);
+            Assert.True(_scene.Car.GetComponent<Rigidbody>().velocity.y < 0f);
         }
 
         [Fact]

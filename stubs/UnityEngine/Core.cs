@@ -187,16 +187,23 @@ namespace UnityEngine
     public enum KeyCode { F, Escape };
 
     /// <summary>
-    /// Keys and axes are what the host sets: a pressed key stays down until ReleaseKeys.
+    /// Keys and axes are what the host sets: a pressed key is down until EndFrame and held until
+    /// ReleaseKeys.
     /// </summary>
     public static class Input
     {
         private static readonly HashSet<KeyCode> _down = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>();
         private static readonly Dictionary<string, float> _axes = new Dictionary<string, float>();
 
         public static bool GetKeyDown(KeyCode key)
         {
             return _down.Contains(key);
+        }
+
+        public static bool GetKey(KeyCode key)
+        {
+            return _held.Contains(key);
         }
 
         public static float GetAxis(string axisName)
@@ -207,11 +214,21 @@ namespace UnityEngine
         public static void PressKey(KeyCode key)
         {
             _down.Add(key);
+            _held.Add(key);
+        }
+
+        /// <summary>
+        /// Stand-in only: ends a frame; the keys pressed in it stay held.
+        /// </summary>
+        public static void EndFrame()
+        {
+            _down.Clear();
         }
 
         public static void ReleaseKeys()
         {
             _down.Clear();
+            _held.Clear();
         }
 
         public static void SetAxis(string axisName, float value)
@@ -221,7 +238,7 @@ namespace UnityEngine
 
         public static void ResetInputAxes()
         {
-            _down.Clear();
+            ReleaseKeys();
             _axes.Clear();
         }
     }

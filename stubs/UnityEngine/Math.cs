@@ -15,7 +15,7 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public static Vector3 up => new Vector3(0f, 1f, 0f);
+        public static Vector3 down => new Vector3(0f, -1f, 0f);
         public float magnitude => (float)System.Math.Sqrt(x * x + y * y + z * z);
         public Vector3 normalized => magnitude > 0f ? this / magnitude : new Vector3();
 
@@ -48,6 +48,8 @@ namespace UnityEngine
 
         public static float Pow(float f, float p) => (float)System.Math.Pow(f, p);
         public static float Abs(float f) => System.Math.Abs(f);
+        public static float Min(float a, float b) => System.Math.Min(a, b);
+        public static float Max(float a, float b) => System.Math.Max(a, b);
         public static int FloorToInt(float f) => (int)System.Math.Floor(f);
     }
 
