@@ -19,7 +19,7 @@ namespace FishermanSimulator
 
         private CapsuleCollider _collider;
         private Rigidbody _rigidbody;
-        private Coroutine _currentCorountine;
+        private Coroutine _currentCoroutine;
         private bool _inCar;
 
         public int Money { get; private set; }
@@ -40,11 +40,11 @@ namespace FishermanSimulator
             if (col.tag == "FishingZone")
             {
                 // Only one catch runs at a time; entering a second fishing zone restarts it.
-                if (_currentCorountine != null)
+                if (_currentCoroutine != null)
                 {
-                    StopCoroutine(_currentCorountine);
+                    StopCoroutine(_currentCoroutine);
                 }
-                _currentCorountine = StartCoroutine(CathingFish());
+                _currentCoroutine = StartCoroutine(CathingFish());
             }
         }
 
@@ -52,7 +52,7 @@ namespace FishermanSimulator
         {
             if(col.tag == "FishingZone")
             {
-                StopCoroutine(_currentCorountine);
+                StopCoroutine(_currentCoroutine);
             }
 
             // Clears the hint on leaving any trigger, including the car prompt.
