@@ -5,7 +5,7 @@ using UnityEngine.UI;
 namespace FishermanSimulator
 {
     /// <summary>
-    /// Order matters: CathingFish maps random 0..5 to these in declaration order.
+    /// Order matters: CatchingFish maps random 0..5 to these in declaration order.
     /// </summary>
     public enum Fish { Sazan, Som, Krasnoperka, Karas, Bichok, Gorchak };
 
@@ -44,7 +44,7 @@ namespace FishermanSimulator
                 {
                     StopCoroutine(_currentCoroutine);
                 }
-                _currentCoroutine = StartCoroutine(CathingFish());
+                _currentCoroutine = StartCoroutine(CatchingFish());
             }
         }
 
@@ -149,7 +149,7 @@ namespace FishermanSimulator
             _ui.UpdateState();
         }
 
-        private IEnumerator CathingFish()
+        private IEnumerator CatchingFish()
         {
             while (true)
             {
